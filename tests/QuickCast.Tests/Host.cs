@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace QuickCast.Tests
+{
+  // QuickCast as the Decal stand-in loads and starts it, from a folder of its own that holds
+  // QuickCast.dll and monsters.xml (the one it ships, unless a test gives its own).
+  class Host
+  {
+    private static readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    private Process process;
+    private List<string> output = new List<string>();
+
+    internal string Folder { get; private set; }
+
+    internal Host(string monstersXml = null)
+    {
+      this.Folder = Path.Combine(Path.GetTempPath(), "quickcast-" + Guid.NewGuid());
+      Directory.CreateDirectory(this.Folder);
+      File.Copy(Path.Combine(bin, "QuickCast.dll"), Path.Combine(this.Folder, "QuickCast.dll"));
+      File.WriteAllText(Path.Combine(this.Folder, "monsters.xml"),
+                        monstersXml ?? File.ReadAllText(Path.Combine(bin, "monsters.xml")));
+      ProcessStartInfo start = new ProcessStartInfo("mono",
+        "\"" + Path.Combine(bin, "Decal.Adapter.exe") + "\" \"" + Path.Combine(this.Folder, "QuickCast.dll") + "\"");
+      start.UseShellExecute = false;
+      start.RedirectStandardInput = true;
+      start.RedirectStandardOutput = true;
+      this.process = Process.Start(start);
+      this.process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (this.output) this.output.Add(e.Data); };
+      this.process.BeginOutputReadLine();
+    }
+
+    internal static List<string> Run(string monstersXml, params string[] lines)
+    {
+      Host host = new Host(monstersXml);
+      host.Type(lines);
+      return host.End();
+    }
+
+    internal void Type(params string[] lines)
+    {
+      foreach (string line in lines)
+        this.process.StandardInput.WriteLine(line);
+      this.process.StandardInput.Flush();
+    }
+
+    internal List<string> End()
+    {
+      this.process.StandardInput.Close();
+      Assert.True(this.process.WaitForExit(30000));
+      this.process.WaitForExit();
+      Directory.Delete(this.Folder, true);
+      return this.output;
+    }
+  }
+}
