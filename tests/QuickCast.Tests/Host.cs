@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,11 +43,28 @@ namespace QuickCast.Tests
       return host.End();
     }
 
+    internal string MonstersXml
+    {
+      get { return File.ReadAllText(Path.Combine(this.Folder, "monsters.xml")); }
+    }
+
     internal void Type(params string[] lines)
     {
       foreach (string line in lines)
         this.process.StandardInput.WriteLine(line);
       this.process.StandardInput.Flush();
+    }
+
+    internal int Count(string line)
+    {
+      lock (this.output) return this.output.FindAll(l => l == line).Count;
+    }
+
+    internal static void WaitFor(Func<bool> done)
+    {
+      for (int i = 0; i < 300 && !done(); i++)
+        Thread.Sleep(100);
+      Assert.True(done());
     }
 
     internal List<string> End()
