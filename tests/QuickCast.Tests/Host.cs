@@ -17,23 +17,27 @@ namespace QuickCast.Tests
     private Process process;
     private List<string> output = new List<string>();
 
-    internal string Folder { get; private set; }
+    private string folder;
 
     internal Host(string monstersXml = null)
     {
-      this.Folder = Path.Combine(Path.GetTempPath(), "quickcast-" + Guid.NewGuid());
-      Directory.CreateDirectory(this.Folder);
-      File.Copy(Path.Combine(bin, "QuickCast.dll"), Path.Combine(this.Folder, "QuickCast.dll"));
-      File.WriteAllText(Path.Combine(this.Folder, "monsters.xml"),
+      this.folder = Path.Combine(Path.GetTempPath(), "quickcast-" + Guid.NewGuid());
+      Directory.CreateDirectory(this.folder);
+      File.Copy(Path.Combine(bin, "QuickCast.dll"), Path.Combine(this.folder, "QuickCast.dll"));
+      File.WriteAllText(Path.Combine(this.folder, "monsters.xml"),
                         monstersXml ?? File.ReadAllText(Path.Combine(bin, "monsters.xml")));
-      ProcessStartInfo start = new ProcessStartInfo("mono",
-        "\"" + Path.Combine(bin, "Decal.Adapter.exe") + "\" \"" + Path.Combine(this.Folder, "QuickCast.dll") + "\"");
+      this.process = Mono(Path.Combine(bin, "Decal.Adapter.exe"), Path.Combine(this.folder, "QuickCast.dll"));
+      this.process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (this.output) this.output.Add(e.Data); };
+      this.process.BeginOutputReadLine();
+    }
+
+    internal static Process Mono(params string[] args)
+    {
+      ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + string.Join("\" \"", args) + "\"");
       start.UseShellExecute = false;
       start.RedirectStandardInput = true;
       start.RedirectStandardOutput = true;
-      this.process = Process.Start(start);
-      this.process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (this.output) this.output.Add(e.Data); };
-      this.process.BeginOutputReadLine();
+      return Process.Start(start);
     }
 
     internal static List<string> Run(string monstersXml, params string[] lines)
@@ -45,7 +49,7 @@ namespace QuickCast.Tests
 
     internal string MonstersXml
     {
-      get { return File.ReadAllText(Path.Combine(this.Folder, "monsters.xml")); }
+      get { return File.ReadAllText(Path.Combine(this.folder, "monsters.xml")); }
     }
 
     internal void Type(params string[] lines)
@@ -71,8 +75,8 @@ namespace QuickCast.Tests
     {
       this.process.StandardInput.Close();
       Assert.True(this.process.WaitForExit(30000));
-      this.process.WaitForExit();
-      Directory.Delete(this.Folder, true);
+      this.process.WaitForExit(); // until the output read asynchronously is all in
+      Directory.Delete(this.folder, true);
       return this.output;
     }
   }

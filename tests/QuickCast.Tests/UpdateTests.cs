@@ -16,11 +16,7 @@ namespace QuickCast.Tests
 
       internal Service()
       {
-        ProcessStartInfo start = new ProcessStartInfo("mono",
-          "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CreatureDb.exe") + "\"");
-        start.UseShellExecute = false;
-        start.RedirectStandardOutput = true;
-        this.process = Process.Start(start);
+        this.process = Host.Mono(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CreatureDb.exe"));
         Assert.StartsWith("Listening on ", this.process.StandardOutput.ReadLine());
       }
 
