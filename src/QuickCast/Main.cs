@@ -239,7 +239,7 @@ namespace QuickCast
 
     private void onGetVulnListCompleted(object sender, melreno.GetVulnListCompletedEventArgs e)
     {
-      if (e.Error != null)
+      if (e.Error != null || this.config == null)
       {
         WriteText("Failed to get update");
       }
@@ -280,8 +280,8 @@ namespace QuickCast
     {
       e.Eat = false;
 
-      // Early bail out if they're not in combat
-      if (this.Host.Actions.CombatMode == CombatState.Peace)
+      // Early bail out if they're not in combat, or monsters.xml didn't load
+      if (this.Host.Actions.CombatMode == CombatState.Peace || this.config == null)
         return;
 
       String cmd = e.Title;
@@ -308,6 +308,9 @@ namespace QuickCast
       }
       catch (Exception) { }
 
+      // Leave other plugins' hotkeys to them
+      if (Array.IndexOf(new String[] { HK_VULN, HK_BLAST, HK_BOLT, HK_ARC, HK_RING, HK_STREAK, HK_WALL, HK_YIELD }, cmd) < 0)
+        return;
       e.Eat = true;
 
       SpellSet spellSet = this.config.GetSpells(vuln);

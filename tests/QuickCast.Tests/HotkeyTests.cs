@@ -43,11 +43,11 @@ namespace QuickCast.Tests
     }
 
     [Fact]
-    public void NothingIsCastInPeaceOrWithoutAMonsterSelected()
+    public void NothingIsCastInPeaceOrWithoutAMonsterSelectedOrForOtherPluginsHotkeys()
     {
-      var output = Host.Run(null, "press QC_Bolt", "combat magic", "press QC_Bolt",
-        "object Olthoi Soldier", "press QC_Bolt", "monster Olthoi Soldier", "combat peace", "press QC_Bolt");
-      Assert.Equal(new[] { "Hotkey not eaten: QC_Bolt", "Hotkey not eaten: QC_Bolt" },
+      var output = Host.Run(null, "press QC_Bolt", "combat magic", "press QC_Bolt", "object Olthoi Soldier",
+        "press QC_Bolt", "monster Olthoi Soldier", "press Other_Hotkey", "combat peace", "press QC_Bolt");
+      Assert.Equal(new[] { "Hotkey not eaten: QC_Bolt", "Hotkey not eaten: Other_Hotkey", "Hotkey not eaten: QC_Bolt" },
                    output.FindAll(line => line.StartsWith("Hotkey not eaten") || line.StartsWith("CastSpell")));
     }
 

@@ -41,6 +41,15 @@ namespace QuickCast.Tests
         Assert.Contains("<monster name=\"Olthoi Soldier\" vuln=\"Acid\" />", saved);
         Assert.Contains("CastSpell 2162 on 1", output);
         Assert.DoesNotContain(output, line => line.StartsWith("Unknown command") || line.StartsWith("Chat"));
+
+        // monsters.xml malformed at startup: hotkeys do nothing, and the update fails and can be tried again
+        host = new Host("<config>");
+        host.Type("combat magic", "monster Olthoi Soldier", "press QC_Bolt", "/qcupdate");
+        Host.WaitFor(() => host.Count("Chat: Failed to get update") == 1);
+        host.Type("/qcupdate");
+        Host.WaitFor(() => host.Count("Chat: Failed to get update") == 2);
+        Assert.Equal(new[] { "Hotkey not eaten: QC_Bolt", "Chat: Failed to get update", "Chat: Failed to get update" },
+          host.End().Where(line => !line.StartsWith("Hotkey added")));
       }
     }
 
