@@ -290,7 +290,7 @@ namespace QuickCast
 
       String name = "";
       String vuln = "";
-      WorldObject self = null;
+      WorldObject target = null;
       int spell = 0;
 
       int curTarget = this.Host.Actions.CurrentSelection;
@@ -298,10 +298,10 @@ namespace QuickCast
       {
         if (curTarget != 0)
         {
-          self = this.Core.WorldFilter[curTarget];
-          if (self != null && self.ObjectClass == ObjectClass.Monster)
+          target = this.Core.WorldFilter[curTarget];
+          if (target != null && target.ObjectClass == ObjectClass.Monster)
           {
-            name = self.Values(StringValueKey.Name, "");
+            name = target.Values(StringValueKey.Name, "");
             vuln = this.config.GetCritterVuln(name);
           }
         }
